@@ -91,6 +91,7 @@ namespace PDFCreater
 				}
 				catch{
 					MessageBox.Show("字体配置文件出错，将尝试重新配置字体文件，需要一些等待时间。");
+					lbFontFamily.Items.Clear();
 					setFontFamilyList();
 				}
 			}
@@ -105,7 +106,7 @@ namespace PDFCreater
 		void setFontFamilyList()
 		{
 			//获得系统环境变量WinDir，一般情况下为C:\\Windows
-			string sysRoot = Environment.SystemDirectory.Replace("system32","fonts");
+			string sysRoot = Environment.GetFolderPath(Environment.SpecialFolder.Fonts);
 			//获得系统字体文件集合
 			string[] fileCollection = Directory.GetFiles(sysRoot,"*.tt*");
 			vFont[] vfonts=new vFont[fileCollection.Length];
@@ -144,13 +145,13 @@ namespace PDFCreater
 				return;
 			}
 			//获得系统环境变量WinDir，一般情况下为C:\\Windows
-			string sysRoot = Environment.SystemDirectory.Replace("system32","fonts");
+			string sysRoot = Environment.GetFolderPath(Environment.SpecialFolder.Fonts);
 			//获得系统字体文件集合
 			string[] fileCollection;
 			using(StreamReader sr=new StreamReader(file))
 			{
 				//读取配置字体信息
-				string info=sr.ReadToEnd().Replace("\r\n","");
+				string info=sr.ReadToEnd().Replace(Environment.NewLine,"");
 				//分割成单个字体
 				fileCollection = info.Split(new char[]{';'},StringSplitOptions.RemoveEmptyEntries);
 			}
@@ -170,7 +171,7 @@ namespace PDFCreater
 		static void fontconfig(SortedList list)
 		{
 			string file=string.Format(@"{0}\pdf\fonts.ini",Environment.CurrentDirectory);
-			string sysRoot = string.Format(@"{0}\",Environment.SystemDirectory.Replace("system32","fonts"));
+			string sysRoot = string.Format("{0}{1}",Environment.GetFolderPath(Environment.SpecialFolder.Fonts),Path.DirectorySeparatorChar);
 			using (StreamWriter sw=new StreamWriter(file,false))
 			{
 				for (int i = 0; i < list.Count; i++)
@@ -225,7 +226,7 @@ namespace PDFCreater
 			using (StreamReader sr=new StreamReader(file))
 			{
 				//讀取配置信息
-				string info=sr.ReadToEnd().Replace("[Parameters]","").Replace("\r\n","");
+				string info=sr.ReadToEnd().Replace("[Parameters]","").Replace(Environment.NewLine,"");
 				//分割成單個配置信息
 				string[] items = info.Split(new char[]{';'},StringSplitOptions.RemoveEmptyEntries);
 				foreach (string s in items)
@@ -982,9 +983,9 @@ namespace PDFCreater
 			int index=-1;
 			for (int i = 0; i < items.Count; i++) 
 			{
-				// The typed text is upper-cased but the items are not, and only a match at the
-				// start counts. An empty box matches the first item.
-				if (string.Format("{0}",items[i]).IndexOf(str.ToUpper())==0)
+				// Both are upper-cased, and only a match at the start counts. An empty box matches
+				// the first item.
+				if (string.Format("{0}",items[i]).ToUpper().IndexOf(str.ToUpper())==0)
 				{
 					index=i;
 					break;
@@ -1036,12 +1037,6 @@ namespace PDFCreater
 				PageFoot=txtPageFoot.Text};
 			
 			iTextSharp.text.Document doc = creater.createDocument();
-			//實例化輸出ＰＤＦ流
-			FileStream fs=new FileStream("novel.pdf", FileMode.Create);
-			//生成輸出ｐｄｆ對象
-			PdfWriter.getInstance(doc,fs);
-			//打開ＰＤＦ文檔
-			doc.Open();
 			//判斷字體文件是否存在
 			if (fontList[creater.FontFamily]==null || checkFont((string)fontList[creater.FontFamily]).Length==0)
 			{
@@ -1053,10 +1048,16 @@ namespace PDFCreater
 			{
 				MessageBox.Show("字体文件不存在，将载入默认字体。","字体设置",MessageBoxButtons.OK,MessageBoxIcon.Asterisk);
 			}
+			//實例化輸出ＰＤＦ流
+			FileStream fs=new FileStream("novel.pdf", FileMode.Create);
+			//生成輸出ｐｄｆ對象
+			PdfWriter.GetInstance(doc,fs);
+			//打開ＰＤＦ文檔
+			doc.Open();
 			string file=checkFont((string)fontList[creater.FontFamily]);
 			//讀取字體文件，生成字體對象
-			creater.font=(file.ToLower().IndexOf(".ttc")!=-1)?iTextSharp.text.pdf.BaseFont.createFont(string.Format("{0},1",file),iTextSharp.text.pdf.BaseFont.IDENTITY_H,iTextSharp.text.pdf.BaseFont.NOT_EMBEDDED):
-			iTextSharp.text.pdf.BaseFont.createFont(file,iTextSharp.text.pdf.BaseFont.IDENTITY_H,iTextSharp.text.pdf.BaseFont.NOT_EMBEDDED);
+			creater.font=(file.ToLower().IndexOf(".ttc")!=-1)?iTextSharp.text.pdf.BaseFont.CreateFont(string.Format("{0},1",file),iTextSharp.text.pdf.BaseFont.IDENTITY_H,iTextSharp.text.pdf.BaseFont.NOT_EMBEDDED):
+			iTextSharp.text.pdf.BaseFont.CreateFont(file,iTextSharp.text.pdf.BaseFont.IDENTITY_H,iTextSharp.text.pdf.BaseFont.NOT_EMBEDDED);
 			//創建頁眉
 			if (cbPageHead.Checked)
 			{
@@ -1108,7 +1109,7 @@ namespace PDFCreater
 				return file;
 			}
 			// The fallback is simsun.ttc. An empty result means neither file exists.
-			string file2=string.Format(@"{0}\simsun.ttc",Environment.SystemDirectory.Replace("system32","fonts"));
+			string file2=string.Format(@"{0}\simsun.ttc",Environment.GetFolderPath(Environment.SpecialFolder.Fonts));
 			if (!File.Exists(file2))
 			{
 				//宋体文件不存在，返回空
@@ -1123,15 +1124,15 @@ namespace PDFCreater
 		static void setCover(DocumentCreater d)
 		{
 			//圖片
-			string[] files=Directory.GetFiles(@"pdf\temppdf\", "cover.*");
+			string[] files=Directory.GetFiles(Path.Combine(Environment.CurrentDirectory,"pdf","temppdf"), "cover.*");
 			if (files.Length>0 && File.Exists(files[0]))
 			{
-				iTextSharp.text.Image img=iTextSharp.text.Image.getInstance(files[0]);
+				iTextSharp.text.Image img=iTextSharp.text.Image.GetInstance(files[0]);
 				img.Alignment=Element.ALIGN_BASELINE;
 				d.Document.Add(img);
 			}
 			//內容
-			string file=string.Format(@"pdf\temppdf\book.txt");
+			string file=string.Format(@"{0}\pdf\temppdf\book.txt",Environment.CurrentDirectory);
 			if (!File.Exists(file))
 			{
 				return;
@@ -1231,7 +1232,7 @@ namespace PDFCreater
 			{
 				//創建子章節
 				string part=items[i];
-				iTextSharp.text.Section st=volume.addSection(new iTextSharp.text.Paragraph(part,font),1);//必須添加一個int型1參數
+				iTextSharp.text.Section st=volume.AddSection(new iTextSharp.text.Paragraph(part,font),1);//必須添加一個int型1參數
 				//創建子章節內容
 				using (StreamReader sr=new StreamReader(string.Format(@"pdf\temppdf\{0}.txt",i+1),System.Text.Encoding.Default))
 				{
@@ -1279,14 +1280,14 @@ namespace PDFCreater
 					}
 					iTextSharp.text.Image gif = null;
 					//讀取圖片
-					gif = iTextSharp.text.Image.getInstance(item.Replace("[","").Replace("]",""));
+					gif = iTextSharp.text.Image.GetInstance(item.Replace("[","").Replace("]",""));
 					gif.Alignment=Element.ALIGN_BOTTOM;
 					// Any image wider than the page is scaled to a fixed 25 percent, whatever its
 					// width. A 1200-wide image on a 595-wide page becomes 300, but a 3000-wide one
 					// becomes 750 and is still wider.
 					if (gif.Width>d.Width)
 					{
-						gif.scalePercent(25);
+						gif.ScalePercent(25);
 					}
 					p.Add(gif);
 				}
