@@ -205,7 +205,7 @@ namespace PDFCreater
 				sw.WriteLine(string.Format(@"IsHead={0};",(cbPageHead.Checked?"1":"0")));
 				sw.WriteLine(string.Format(@"IsFoot={0};",(cbPageFoot.Checked?"1":"0")));
 				// '=' and ';' are the ini delimiters, so they are escaped. Line breaks are not
-				// escaped, and getconfig strips "\r\n", so a multi-line header comes back on one
+				// escaped, and getconfig strips them, so a multi-line header comes back on one
 				// line.
 				sw.WriteLine(string.Format(@"PageHead={0};",txtPageHead.Text.Replace("=","%3D").Replace(";","%3B")));
 				sw.WriteLine(string.Format(@"PageFoot={0};",txtPageFoot.Text.Replace("=","%3D").Replace(";","%3B")));
