@@ -260,8 +260,7 @@ namespace PDFCreater
 			{
 				int v=getDefaultValue((string)o);
 				// Presets are matched by area only, so swapped sides still match. For example,
-				// 842x595 matches A4 (500990), and selecting it fires the preset handler, which
-				// resets the sides to 595x842. 6寸 and Sony PRS-505 share 380*255, so the earlier
+				// 842x595 matches A4 (500990). 6寸 and Sony PRS-505 share 380*255, so the earlier
 				// entry, 6寸, is chosen.
 				if (v==Convert.ToInt32(dblHeight.Value)*Convert.ToInt32(dblWidth.Value))
 				{
@@ -269,6 +268,9 @@ namespace PDFCreater
 					break;
 				}
 			}
+			//選中預設會重設寬高，恢復保存的寬高
+			dblHeight.Value=Convert.ToDecimal(list["Height"]);
+			dblWidth.Value=Convert.ToDecimal(list["Width"]);
 		}
 		
 		/// <summary>
@@ -1048,16 +1050,14 @@ namespace PDFCreater
 			{
 				MessageBox.Show("字体文件不存在，将载入默认字体。","字体设置",MessageBoxButtons.OK,MessageBoxIcon.Asterisk);
 			}
-			//實例化輸出ＰＤＦ流
-			FileStream fs=new FileStream("novel.pdf", FileMode.Create);
-			//生成輸出ｐｄｆ對象
-			PdfWriter.GetInstance(doc,fs);
-			//打開ＰＤＦ文檔
-			doc.Open();
 			string file=checkFont((string)fontList[creater.FontFamily]);
 			//讀取字體文件，生成字體對象
 			creater.font=(file.ToLower().IndexOf(".ttc")!=-1)?iTextSharp.text.pdf.BaseFont.CreateFont(string.Format("{0},1",file),iTextSharp.text.pdf.BaseFont.IDENTITY_H,iTextSharp.text.pdf.BaseFont.NOT_EMBEDDED):
 			iTextSharp.text.pdf.BaseFont.CreateFont(file,iTextSharp.text.pdf.BaseFont.IDENTITY_H,iTextSharp.text.pdf.BaseFont.NOT_EMBEDDED);
+			//實例化輸出ＰＤＦ流
+			FileStream fs=new FileStream("novel.pdf", FileMode.Create);
+			//生成輸出ｐｄｆ對象
+			PdfWriter.GetInstance(doc,fs);
 			//創建頁眉
 			if (cbPageHead.Checked)
 			{
@@ -1078,6 +1078,8 @@ namespace PDFCreater
 				footer.Alignment=Element.ALIGN_CENTER;
 				doc.Footer=footer;
 			}
+			//打開ＰＤＦ文檔
+			doc.Open();
 			
 			try
 			{
@@ -1271,12 +1273,10 @@ namespace PDFCreater
 				// Text that follows an image needs its own [Img] marker before it.
 				if (item.IndexOf("[")!=-1 && item.IndexOf("]")!=-1)
 				{
-					//如果文件不存在，退出循環
+					//如果文件不存在，跳過該圖片
 					if (!File.Exists(item.Replace("[","").Replace("]","")))
 					{
-						// A missing image file stops the loop, so nothing after it in this chapter
-						// is added, text included.
-						break;
+						continue;
 					}
 					iTextSharp.text.Image gif = null;
 					//讀取圖片

@@ -222,8 +222,8 @@ namespace PDFCreater.Tests
 			Assert.Equal("12",get<TextBox>("txtFontSize").Text);
 			Assert.Equal("粗体",get<TextBox>("txtFontStyle").Text);
 			Assert.Equal("7寸",get<ComboBox>("cbDefault").SelectedItem);
-			Assert.Equal(318,get<NumericUpDown>("dblWidth").Value);
-			Assert.Equal(445,get<NumericUpDown>("dblHeight").Value);
+			Assert.Equal(445,get<NumericUpDown>("dblWidth").Value);
+			Assert.Equal(318,get<NumericUpDown>("dblHeight").Value);
 			Assert.Equal("11",get<TextBox>("pdTop").Text);
 			Assert.Equal("12",get<TextBox>("pdLeft").Text);
 			Assert.True(get<CheckBox>("cbPageHead").Checked);
@@ -299,7 +299,6 @@ namespace PDFCreater.Tests
 			get<TextBox>("txtPageFoot").Text="FootText";
 			click("btnEnter");
 			
-			// The first page is open before the header is set, so it starts on the second.
 			string page=pdftotext("-bbox","-f 2","-l 2");
 			Func<string,double[]> box=w=>
 			{
@@ -348,10 +347,11 @@ namespace PDFCreater.Tests
 		public void missingFontWritesNothing()
 		{
 			writeBook();
+			File.WriteAllText(Path.Combine(dir,"novel.pdf"),"old");
 			start();
 			click("btnEnter");
 			Assert.Equal("字体文件不存在，请选择其他字体或者重新加载字体列表。",Assert.Single(messages));
-			Assert.False(File.Exists(Path.Combine(dir,"novel.pdf")));
+			Assert.Equal("old",File.ReadAllText(Path.Combine(dir,"novel.pdf")));
 			Assert.False(form.IsDisposed);
 		}
 		
