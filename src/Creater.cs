@@ -1065,18 +1065,16 @@ namespace PDFCreater
 				// The false argument means no page number is appended.
 				iTextSharp.text.HeaderFooter hf=new iTextSharp.text.HeaderFooter(new iTextSharp.text.Phrase(creater.PageHead,new iTextSharp.text.Font(creater.font,Convert.ToInt32(creater.FontSize)-2,creater.FontStyle)),false);
 				hf.Border=iTextSharp.text.Rectangle.NO_BORDER;
-				HeaderFooter header=hf;
-				header.Alignment=Element.ALIGN_CENTER;
-				doc.Header=header;
+				hf.Alignment=Element.ALIGN_CENTER;
+				doc.Header=hf;
 			}
 			//創建頁腳
 			if (cbPageFoot.Checked)
 			{
 				iTextSharp.text.HeaderFooter hf=new iTextSharp.text.HeaderFooter(new iTextSharp.text.Phrase(creater.PageFoot,new iTextSharp.text.Font(creater.font,Convert.ToInt32(creater.FontSize)-2,creater.FontStyle)),false);
 				hf.Border=iTextSharp.text.Rectangle.NO_BORDER;
-				HeaderFooter footer=hf;
-				footer.Alignment=Element.ALIGN_CENTER;
-				doc.Footer=footer;
+				hf.Alignment=Element.ALIGN_CENTER;
+				doc.Footer=hf;
 			}
 			//打開ＰＤＦ文檔
 			doc.Open();
@@ -1278,9 +1276,8 @@ namespace PDFCreater
 					{
 						continue;
 					}
-					iTextSharp.text.Image gif = null;
 					//讀取圖片
-					gif = iTextSharp.text.Image.GetInstance(item.Replace("[","").Replace("]",""));
+					iTextSharp.text.Image gif = iTextSharp.text.Image.GetInstance(item.Replace("[","").Replace("]",""));
 					gif.Alignment=Element.ALIGN_BOTTOM;
 					// Any image wider than the page is scaled to a fixed 25 percent, whatever its
 					// width. A 1200-wide image on a 595-wide page becomes 300, but a 3000-wide one
