@@ -191,7 +191,7 @@ namespace PDFCreater
 			string file=string.Format(@"{0}\pdf\pdf.ini",Environment.CurrentDirectory);
 			using (StreamWriter sw=new StreamWriter(file,false))
 			{
-				sw.WriteLine(string.Format(@"[Parameters]"));
+				sw.WriteLine("[Parameters]");
 				sw.WriteLine(string.Format(@"FontFamily={0};",txtFontFamily.Text));
 				sw.WriteLine(string.Format(@"FontSize={0};",txtFontSize.Text));
 				sw.WriteLine(string.Format(@"FontStyle={0};",txtFontStyle.Text));
@@ -1109,13 +1109,13 @@ namespace PDFCreater
 				return file;
 			}
 			// The fallback is simsun.ttc. An empty result means neither file exists.
-			string file2=string.Format(@"{0}\simsun.ttc",Environment.GetFolderPath(Environment.SpecialFolder.Fonts));
-			if (!File.Exists(file2))
+			string fallback=string.Format(@"{0}\simsun.ttc",Environment.GetFolderPath(Environment.SpecialFolder.Fonts));
+			if (!File.Exists(fallback))
 			{
 				//宋体文件不存在，返回空
 				return string.Empty;
 			}
-			return file2;
+			return fallback;
 		}
 		/// <summary>
 		/// 載入封面和圖書內容
@@ -1160,12 +1160,12 @@ namespace PDFCreater
 			d.Document.Add(pc);
 			//書籍信息
 			iTextSharp.text.Paragraph pd=new iTextSharp.text.Paragraph(string.Format("作者:{0}",content[1]),
-			                                                           new iTextSharp.text.Font(d.font,Convert.ToInt32(d.FontSize),getFontStyle("斜体")){});
+			                                                           new iTextSharp.text.Font(d.font,Convert.ToInt32(d.FontSize),getFontStyle("斜体")));
 			pd.Alignment=Element.ALIGN_CENTER;
 			d.Document.Add(pd);
 			//書籍簡介
 			iTextSharp.text.Paragraph pe=new iTextSharp.text.Paragraph(string.Format("\n\n{0}",content[3]),
-			                                                           new iTextSharp.text.Font(d.font,Convert.ToInt32(d.FontSize),d.FontStyle){});
+			                                                           new iTextSharp.text.Font(d.font,Convert.ToInt32(d.FontSize),d.FontStyle));
 			d.Document.Add(pe);
 		}
 		/// <summary>

@@ -16,7 +16,7 @@ using iTextSharp.text.pdf;
 namespace PDFCreater.Tests
 {
 	/// <summary>
-	/// The jobs of the 输出PDF文件 window, each run in a new working folder that holds pdf/.
+	/// What the 输出PDF文件 window does, each test run in a new working folder that holds pdf/.
 	/// </summary>
 	public class CreaterTests : IDisposable
 	{
