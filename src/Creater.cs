@@ -105,7 +105,7 @@ namespace PDFCreater
 		/// </summary>
 		void setFontFamilyList()
 		{
-			//获得系统环境变量WinDir，一般情况下为C:\\Windows
+			//获得系统字体文件夹，一般情况下为C:\\Windows\\Fonts
 			string sysRoot = Environment.GetFolderPath(Environment.SpecialFolder.Fonts);
 			//获得系统字体文件集合
 			string[] fileCollection = Directory.GetFiles(sysRoot,"*.tt*");
@@ -144,7 +144,7 @@ namespace PDFCreater
 			{
 				return;
 			}
-			//获得系统环境变量WinDir，一般情况下为C:\\Windows
+			//获得系统字体文件夹，一般情况下为C:\\Windows\\Fonts
 			string sysRoot = Environment.GetFolderPath(Environment.SpecialFolder.Fonts);
 			//获得系统字体文件集合
 			string[] fileCollection;
